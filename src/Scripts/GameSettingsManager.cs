@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameSettingsManager : MonoBehaviour {
+
+    public Slider playerSlider; //Ползунок для выбора числа игроков
+    public Text numberText; //Вывод числа игроков в строке
+    public RectTransform circleObject; //Кружок-игрок
+    public RectTransform circleParent;//Круг на котором находяться игроки
+
+    RectTransform[] circles;
+    GameManager game;
+
+    // Use this for initialization
+    void Start () {
+        game = GetComponent<GameManager>();
+        circles = new RectTransform[6];
+        for (int k = 0; k < 6; k++)
+        {
+            RectTransform temp = Instantiate(circleObject);
+            temp.SetParent(circleParent);
+            temp.localScale = new Vector2(1, 1);
+            temp.GetComponent<PlayerCircle>().SetColor(game.playerColors[k]);
+            temp.gameObject.SetActive(false);
+            circles[k] = temp;
+        }
+        PlayerCirclesPreview(2);
+        if (PlayerPrefs.HasKey("LastPlayerCount"))
+            playerSlider.value = PlayerPrefs.GetInt("LastPlayerCount");
+    }
+
+    public void StartGame()
+    {
+        game.InitializeGame((int)playerSlider.value);
+        PlayerPrefs.SetInt("LastPlayerCount", (int)playerSlider.value);
+        PlayerPrefs.Save();
+    }
+
+    void PlayerCirclesPreview(int players)
+    {
+        int i = 0;
+        foreach (RectTransform r in circles)
+        {
+            if (i < players)
+                r.gameObject.SetActive(true);
+            else
+                r.gameObject.SetActive(false);
+            i++;
+        }
+    }
+
+    public void OnValueChange()
+    {
+        int numb = (int)playerSlider.value;
+        numberText.text = numb.ToString();
+        PlayerCirclesPreview(numb);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OurNewGame : MonoBehaviour {
+
+    public void OpenApp()
+    {
+        Application.OpenURL("market://details?id=com.meldalio.projectopener");
+    }
+}
