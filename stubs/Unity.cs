@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return o != null && !o.destroyed; }
 
-        internal Object Clone()
+        internal virtual Object Clone()
         {
             var copy = (Object)MemberwiseClone();
             if (copy is MonoBehaviour b) b.awoken = b.starting = false;
@@ -343,7 +343,14 @@ namespace UnityEngine
 
     public class Animator : Component
     {
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+        internal override Object Clone()
+        {
+            var copy = (Animator)base.Clone();
+            copy.bools = new Dictionary<string, bool>(bools);
+            return copy;
+        }
 
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
