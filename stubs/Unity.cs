@@ -17,12 +17,7 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return o != null && !o.destroyed; }
 
-        internal virtual Object Clone()
-        {
-            var copy = (Object)MemberwiseClone();
-            if (copy is MonoBehaviour b) b.awoken = b.starting = false;
-            return copy;
-        }
+        internal virtual Object Clone() { return (Object)MemberwiseClone(); }
 
         // Copies the whole hierarchy; fields that point inside it point at the copies. The copy is at the scene root.
         public static T Instantiate<T>(T original) where T : Object
@@ -162,6 +157,13 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal bool awoken, starting;
+
+        internal override Object Clone()
+        {
+            var copy = (MonoBehaviour)base.Clone();
+            copy.awoken = copy.starting = false;
+            return copy;
+        }
 
         internal void Switch(bool on)
         {
