@@ -118,6 +118,7 @@ public class GameTests
         Assert.Contains("TimeIsUp", end);
         Assert.Equal(game.playerColors[game.playerTurn], game.winCircle.circle.color);
         Assert.Contains("[an ad is shown]", output.ToString());
+        Assert.Contains("Timer 10", Run("click Again", "click Start", "click Tap", "wait 5"));
     }
 
     [Fact]

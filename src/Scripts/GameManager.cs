@@ -71,6 +71,7 @@ public class GameManager : MonoBehaviour {
         Advertisement.Initialize("YOUR_GAME_ID");
 
         roundCount = 0;
+        advSettingManager.OnTurnTimeChange(); //Время хода снова берется с ползунка
         goToWinScreen = false;
         StopAllCoroutines();
         gameState = GameState.start; //Блок начинается с "Старта"
