@@ -103,7 +103,6 @@ public class GameManager : MonoBehaviour {
             players.Add(nPlayer.GetComponent<PlayerCircle>().init(playerColors[i]));
             points.Add(0);
         }
-        players = players;
 
         playersTurned = new int[GetPlayersCount()];
 
@@ -281,12 +280,10 @@ public class GameManager : MonoBehaviour {
     //Размещение игроков по кругу
     void SetPositions()
     {
-        int i = 0;
         float angle = 360 / (GetPlayersCount()) * Mathf.Deg2Rad;
         float angleCurrent = Mathf.PI/2;
         foreach (Player p in players)
         {
-            i++;
             p.circle.parent = mainCircle;
             p.circle.localScale = new Vector2(1, 1);
             float radius = mainCircle.rect.width / 2;
