@@ -239,8 +239,7 @@ public class GameManager : MonoBehaviour {
     //Выбор нового игрока (который еще не выбирал карточку в этом раунде)
     public void ChangePlayer()
     {
-        int tempPlayerTurn = playerTurn;
-        tempPlayerTurn = UnityEngine.Random.Range(0, GetPlayersCount());
+        int tempPlayerTurn = UnityEngine.Random.Range(0, GetPlayersCount());
 
         while (playersTurned[tempPlayerTurn] == 1)
         {
@@ -260,16 +259,14 @@ public class GameManager : MonoBehaviour {
     public List<string> GetAlphabet()
     {
         var res = Resources.Load("alphabet/alphabet_" + langManager.GetLocale()) as TextAsset;
-        List<string> temp = new List<string>(res.ToString().Split('\n'));
-        return temp;
+        return new List<string>(res.ToString().Split('\n'));
     }
 
     //загружаем задания
     public List<string> GetTask()
     {
         var res = Resources.Load("category/basic_" + langManager.GetLocale()) as TextAsset;
-        List<string> temp = new List<string>(res.ToString().Split('\n'));
-        return temp;
+        return new List<string>(res.ToString().Split('\n'));
     }
 
     public int GetPlayersCount()

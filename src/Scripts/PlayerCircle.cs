@@ -13,8 +13,7 @@ public class PlayerCircle : MonoBehaviour {
     {
         circle.color = color;
         anim = GetComponent<Animator>();
-        Player temp = new Player(color, transform.GetComponent<RectTransform>());
-        return temp;
+        return new Player(color, transform.GetComponent<RectTransform>());
     }
 
     public void SetColor(Color color)
