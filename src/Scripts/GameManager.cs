@@ -154,14 +154,14 @@ public class GameManager : MonoBehaviour {
     //Проверка- выбрал ли каждый игрок карточку
     bool checkAllTurned()
     {
-        int kol = 0;
+        int notTurnedCount = 0;
         for (int k = 0; k < GetPlayersCount(); k++)
         {
             if (playersTurned[k] != 1)
-                kol++;
+                notTurnedCount++;
         }
 
-        if (kol == 0) return true;
+        if (notTurnedCount == 0) return true;
         else return false;
     }
 

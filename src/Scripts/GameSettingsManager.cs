@@ -17,12 +17,12 @@ public class GameSettingsManager : MonoBehaviour {
         circles = new RectTransform[6];
         for (int k = 0; k < 6; k++)
         {
-            RectTransform temp = Instantiate(circleObject);
-            temp.SetParent(circleParent);
-            temp.localScale = new Vector2(1, 1);
-            temp.GetComponent<PlayerCircle>().SetColor(game.playerColors[k]);
-            temp.gameObject.SetActive(false);
-            circles[k] = temp;
+            RectTransform circle = Instantiate(circleObject);
+            circle.SetParent(circleParent);
+            circle.localScale = new Vector2(1, 1);
+            circle.GetComponent<PlayerCircle>().SetColor(game.playerColors[k]);
+            circle.gameObject.SetActive(false);
+            circles[k] = circle;
         }
         PlayerCirclesPreview(2);
         if (PlayerPrefs.HasKey("LastPlayerCount"))
