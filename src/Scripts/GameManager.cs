@@ -11,7 +11,7 @@ public class GameManager : MonoBehaviour {
 
     public int waitingTime = 5; //Пауза перед началом нового круга в секундах
     public int turnTime = 10; //Время на текущий ход в секундах
-    public int turnTimeDelta = 1; //Каждый вынд игроков, время хода будет уменьшаться на эту величину
+    public int turnTimeDelta = 1; //Каждый круг игроков, время хода будет уменьшаться на эту величину
     public Color[] playerColors; //Цвета игроков
     public Color[] playerColorsStrings; //Цвета игроков
     public RectTransform playerCircle;   //Игровой объект игрока
@@ -141,7 +141,7 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    //Каждый раунд сложность повыщается за счет уменьшения игрового времени
+    //Каждый раунд сложность повышается за счет уменьшения игрового времени
     private void AnotherRound()
     {
         roundCount++;
